@@ -9,6 +9,9 @@ using System.Xml;
 using Xml=System.Xml.Serialization;
 using System.Xml.Serialization;
 using System.IO;
+using System.Net;
+using System.Globalization;
+using System.Collections.Specialized;
 using CommandLine;
 using CommandLine.Text;
 
@@ -592,6 +595,303 @@ namespace ConsultaSAT
           #endregion     
      }
 
+     [Serializable]
+     [System.CodeDom.Compiler.GeneratedCode("System.Xml", "4.0.30319.34230")]
+     [System.ComponentModel.DesignerCategory("code")]
+     [XmlType(AnonymousType = true)]
+     public class ConsultaSATResultadosDocumentos : INotifyPropertyChanged
+     {
+          #region Properties
+
+          [Xml.XmlAttributeAttribute()]
+          public string UUID
+          {
+               get
+               {
+                    return this.uUIDField;
+               }
+               set
+               {
+                    if ((this.uUIDField != null))
+                    {
+                         if ((this.uUIDField.Equals(value) != true))
+                         {
+                              this.uUIDField = value;
+                              this.OnPropertyChanged("UUID");
+                         }
+                    }
+                    else
+                    {
+                         this.uUIDField = value;
+                         this.OnPropertyChanged("UUID");
+                    }
+               }
+          }
+
+          [Xml.XmlAttributeAttribute()]
+          public string RfcEmisor
+          {
+               get
+               {
+                    return this.rfcEmisorField;
+               }
+               set
+               {
+                    if ((this.rfcEmisorField != null))
+                    {
+                         if ((this.rfcEmisorField.Equals(value) != true))
+                         {
+                              this.rfcEmisorField = value;
+                              this.OnPropertyChanged("RfcEmisor");
+                         }
+                    }
+                    else
+                    {
+                         this.rfcEmisorField = value;
+                         this.OnPropertyChanged("RfcEmisor");
+                    }
+               }
+          }
+
+          [Xml.XmlAttributeAttribute()]
+          public string RfcReceptor
+          {
+               get
+               {
+                    return this.rfcReceptorField;
+               }
+               set
+               {
+                    if ((this.rfcReceptorField != null))
+                    {
+                         if ((this.rfcReceptorField.Equals(value) != true))
+                         {
+                              this.rfcReceptorField = value;
+                              this.OnPropertyChanged("RfcReceptor");
+                         }
+                    }
+                    else
+                    {
+                         this.rfcReceptorField = value;
+                         this.OnPropertyChanged("RfcReceptor");
+                    }
+               }
+          }
+
+          [Xml.XmlAttributeAttribute()]
+          public System.DateTime Fecha
+          {
+               get
+               {
+                    return this.fechaField;
+               }
+               set
+               {
+                    if ((this.fechaField.Equals(value) != true))
+                    {
+                         this.fechaField = value;
+                         this.OnPropertyChanged("Fecha");
+                    }
+               }
+          }
+
+          [Xml.XmlAttributeAttribute()]
+          public decimal Total
+          {
+               get
+               {
+                    return this.totalField;
+               }
+               set
+               {
+                    if ((this.totalField.Equals(value) != true))
+                    {
+                         this.totalField = value;
+                         this.OnPropertyChanged("Total");
+                    }
+               }
+          }
+
+          [Xml.XmlAttributeAttribute()]
+          public string Estado
+          {
+               get
+               {
+                    return this.estadoField;
+               }
+               set
+               {
+                    if ((this.estadoField != null))
+                    {
+                         if ((this.estadoField.Equals(value) != true))
+                         {
+                              this.estadoField = value;
+                              this.OnPropertyChanged("Estado");
+                         }
+                    }
+                    else
+                    {
+                         this.estadoField = value;
+                         this.OnPropertyChanged("Estado");
+                    }
+               }
+          }
+          #endregion
+
+          #region INotifyPropertyChanged members
+          public event PropertyChangedEventHandler PropertyChanged;
+
+          public virtual void OnPropertyChanged(string propertyName)
+          {
+               if (PropertyChanged != null)
+               {
+                    PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+               }
+          }
+          #endregion
+
+          #region Private fields
+          private string uUIDField;
+          private string rfcEmisorField;
+          private string rfcReceptorField;
+          private System.DateTime fechaField;
+          private decimal totalField;
+          private string estadoField;
+          #endregion
+     }
+
+     public partial class Form1 : Form
+     {
+          // Direccion del portal de facturas, tomada de appSettings
+          public string portal = System.Configuration.ConfigurationManager.AppSettings["portal"];
+
+          public Form1()
+          {
+               InitializeComponent();
+               Options o = Program.options;
+               this.Opacity = o.opacity;
+               txtEmisor.Text = o.emisor;
+               txtCiec.Text = o.ciec;
+               cmbTipo.SelectedItem = o.type;
+               numMes.Value = o.mes;
+               numAnio.Value = o.anio;
+               foreach (Control control in new Control[] { txtEmisor, txtCiec, cmbTipo, numMes, numAnio, btnConsultar })
+                    control.Enabled = o.showForm;
+          }
+
+          protected override void OnShown(EventArgs e)
+          {
+               base.OnShown(e);
+               if (!Program.options.showForm)
+                    Ejecutar();
+          }
+
+          private void btnConsultar_Click(object sender, EventArgs e)
+          {
+               Program.options.emisor = txtEmisor.Text;
+               Program.options.ciec = txtCiec.Text;
+               Program.options.type = (string)cmbTipo.SelectedItem;
+               Program.options.mes = (int)numMes.Value;
+               Program.options.anio = (int)numAnio.Value;
+               Ejecutar();
+          }
+
+          // Valida la licencia antes de consultar, y cierra al terminar salvo con noclose
+          private void Ejecutar()
+          {
+               if (new Program.Obtener(Program.options.emisor).Vrfy())
+                    Consultar();
+               if (!Program.options.noclose)
+                    Close();
+          }
+
+          // Consulta el portal por vueltas hasta que no falte nada o se llegue a maxvueltas, y guarda los resultados
+          public ConsultaSATResultados Consultar()
+          {
+               Options o = Program.options;
+               ConsultaSATResultados resultados = new ConsultaSATResultados();
+               resultados.Fecha = DateTime.Now;
+               resultados.Constribuyente = o.emisor;
+               resultados.TipoConsulta = o.type;
+               resultados.Mes = o.mes;
+               resultados.Año = o.anio;
+               DateTime inicio = o.rango ? DateTime.Parse(o.fecha_incial) : new DateTime(o.anio, o.mes, 1);
+               DateTime fin = o.rango ? DateTime.Parse(o.fecha_final) : inicio.AddMonths(1).AddSeconds(-1);
+               Directory.CreateDirectory(o.path);
+               while (resultados.Vueltas < o.maxvueltas && resultados.Status != "Completo")
+               {
+                    resultados.Vueltas++;
+                    try
+                    {
+                         WebClient cliente = new WebClient();
+                         NameValueCollection credenciales = new NameValueCollection();
+                         credenciales["rfc"] = o.emisor;
+                         credenciales["ciec"] = o.ciec;
+                         string sesion = Encoding.UTF8.GetString(cliente.UploadValues(portal + "login", credenciales));
+                         string lista = cliente.DownloadString(String.Format("{0}lista?sesion={1}&tipo={2}&inicio={3:s}&fin={4:s}", portal, sesion, o.type, inicio, fin));
+                         resultados.documentos = new List<ConsultaSATResultadosDocumentos>();
+                         foreach (string linea in lista.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
+                         {
+                              string[] campos = linea.Split('|');
+                              ConsultaSATResultadosDocumentos documento = new ConsultaSATResultadosDocumentos();
+                              documento.UUID = campos[0];
+                              documento.RfcEmisor = campos[1];
+                              documento.RfcReceptor = campos[2];
+                              documento.Fecha = System.DateTime.Parse(campos[3], CultureInfo.InvariantCulture);
+                              documento.Total = decimal.Parse(campos[4], CultureInfo.InvariantCulture);
+                              documento.Estado = campos[5];
+                              resultados.documentos.Add(documento);
+                         }
+                         List<ConsultaSATResultadosDocumentos> cancelados = resultados.documentos.Where(d => d.Estado == "Cancelado").ToList();
+                         int faltantes;
+                         resultados.RegistrosEncontrados = resultados.documentos.Count;
+                         resultados.XmlEncontrados = resultados.documentos.Count;
+                         resultados.XmlExistentes = Descargar(cliente, portal + "xml?sesion=" + sesion + "&uuid=", resultados.documentos, ".xml", resultados, out faltantes);
+                         resultados.XmlFaltantes = faltantes;
+                         resultados.AcusesEncontrados = cancelados.Count;
+                         resultados.AcusesExistentes = Descargar(cliente, portal + "acuse?sesion=" + sesion + "&uuid=", cancelados, "_acuse.xml", resultados, out faltantes);
+                         resultados.AcusesFaltantes = faltantes;
+                         resultados.Status = (resultados.XmlFaltantes + resultados.AcusesFaltantes == 0) ? "Completo" : "Incompleto";
+                    }
+                    catch (WebException ex)
+                    {
+                         resultados.Status = "Error: " + ex.Message;
+                    }
+                    lblEstado.Text = String.Format("Vuelta {0}: {1}\r\nRegistros: {2}  XML faltantes: {3}  Acuses faltantes: {4}",
+                         resultados.Vueltas, resultados.Status, resultados.RegistrosEncontrados, resultados.XmlFaltantes, resultados.AcusesFaltantes);
+                    lblEstado.Refresh();
+               }
+               resultados.SaveToFile(Path.Combine(o.path, o.outFile));
+               return resultados;
+          }
+
+          // Guarda en la ruta de salida los documentos que aun no estan; devuelve cuantos ya existian
+          private int Descargar(WebClient cliente, string url, List<ConsultaSATResultadosDocumentos> documentos, string sufijo, ConsultaSATResultados resultados, out int faltantes)
+          {
+               int existentes = 0;
+               faltantes = 0;
+               foreach (ConsultaSATResultadosDocumentos documento in documentos)
+               {
+                    string archivo = Path.Combine(Program.options.path, documento.UUID + sufijo);
+                    if (File.Exists(archivo))
+                    {
+                         existentes++;
+                         continue;
+                    }
+                    try
+                    {
+                         File.WriteAllBytes(archivo, cliente.DownloadData(url + documento.UUID));
+                         resultados.ultimaDescarga = DateTime.Now;
+                    }
+                    catch (WebException)
+                    {
+                         faltantes++;
+                    }
+               }
+               return existentes;
+          }
+     }
+
      public class Options
      {
           [CommandLine.OptionAttribute('e', "emisor", Required = true, HelpText = "Introduce el rfc del emisor")]
@@ -600,10 +900,10 @@ namespace ConsultaSAT
           [CommandLine.OptionAttribute('c', "ciec", Required = true, HelpText = "Introduce la clave ciec")]
           public string ciec{ get; set; }
 
-          [CommandLine.OptionAttribute('p', "path", DefaultValue = @"c:\ConsultaSAT\", HelpText = "Ruta de salida")]
+          [CommandLine.OptionAttribute('p', "path", Default = @"c:\ConsultaSAT\", HelpText = "Ruta de salida")]
           public string path { get; set; }
 
-          [CommandLine.OptionAttribute('t', "type", DefaultValue = "R", HelpText = "Introduce el tipo de consulta (R) Recibidos, (E) Emitidos")]
+          [CommandLine.OptionAttribute('t', "type", Default = "R", HelpText = "Introduce el tipo de consulta (R) Recibidos, (E) Emitidos")]
           public string type { get; set; }
 
           [CommandLine.OptionAttribute('i', "inicial", HelpText = @"Establece la fecha inicial a consultar formato AAAA-MM-DDTHH:MM:SS")]
@@ -621,32 +921,28 @@ namespace ConsultaSAT
           [CommandLine.OptionAttribute('a', "anio", HelpText = "Introduce el año a consultar")]
           public int anio { get; set; }
 
-          [CommandLine.OptionAttribute('s', "showForm", HelpText = "Muestra el diagolo de captura de datos, y evita la ejecucion automatica de la consulta", DefaultValue=false)]
+          [CommandLine.OptionAttribute('s', "showForm", HelpText = "Muestra el diagolo de captura de datos, y evita la ejecucion automatica de la consulta", Default = false)]
           public bool showForm { get; set; }
 
-          [CommandLine.OptionAttribute('o', "outFile", HelpText = "Establece el nombre del fichero de resultados", DefaultValue="ConsultaSAT.log")]
+          [CommandLine.OptionAttribute('o', "outFile", HelpText = "Establece el nombre del fichero de resultados", Default = "ConsultaSAT.log")]
           public string outFile { get; set; }
 
-          [CommandLine.OptionAttribute('x', "noclose", HelpText = "Evita el cierre automatico al terminar el proceso", DefaultValue = false)]
+          [CommandLine.OptionAttribute('x', "noclose", HelpText = "Evita el cierre automatico al terminar el proceso", Default = false)]
           public bool noclose { get; set; }
 
-          [CommandLine.OptionAttribute("opacity", HelpText = "Establece la opacidad del formulario (0.00 - 1.00 (invisible - visible)", DefaultValue = 1.0)]
+          [CommandLine.OptionAttribute("opacity", HelpText = "Establece la opacidad del formulario (0.00 - 1.00 (invisible - visible)", Default = 1.0)]
           public double opacity { get; set; }
 
-          [CommandLine.OptionAttribute('v', "maxvueltas", HelpText = "numero maximo de vueltas de reintento", DefaultValue=20)]
+          [CommandLine.OptionAttribute('v', "maxvueltas", HelpText = "numero maximo de vueltas de reintento", Default = 20)]
           public int maxvueltas{ get; set; }
 
           [CommandLine.OptionAttribute('l', "licencia", Required = true, HelpText = "Licencia del producto")]
           public string licencia { get; set; }
 
-          [ParserState]
-          public IParserState LastParserState { get; set; }
-
-          [HelpOption]
-          public string GetUsage()
+          public string GetUsage(ParserResult<Options> resultado)
           {
-               return HelpText.AutoBuild(this,
-                 (HelpText current) => HelpText.DefaultParsingErrorsHandler(this, current), false);
+               return HelpText.AutoBuild(resultado,
+                 (HelpText current) => HelpText.DefaultParsingErrorsHandler(resultado, current), e => e);
           }
 
           public static string UUID_SOFT = "00000000-0000-0000-0000-000000000000";
@@ -664,7 +960,8 @@ namespace ConsultaSAT
                Application.EnableVisualStyles();
                Application.SetCompatibleTextRenderingDefault(false);
 
-               if (Parser.Default.ParseArguments(args, options))
+               ParserResult<Options> resultado = new Parser().ParseArguments(() => options, args);
+               if (resultado.Tag == ParserResultType.Parsed)
                {
                     if (options.rango)
                     {
@@ -711,7 +1008,7 @@ namespace ConsultaSAT
                }
                else
                {
-                    System.Windows.Forms.MessageBox.Show(options.GetUsage());
+                    System.Windows.Forms.MessageBox.Show(options.GetUsage(resultado));
                }
           }
 
