@@ -72,7 +72,7 @@ namespace ConsultaSAT
                     XmlWriter xmlWriter = XmlWriter.Create(memoryStream, xmlWriterSettings);
                     Serializer.Serialize(xmlWriter, this);
                     memoryStream.Seek(0, SeekOrigin.Begin);
-                    streamReader = new StreamReader(memoryStream);
+                    streamReader = new StreamReader(memoryStream, encoding);
                     return streamReader.ReadToEnd();
                }
                finally
@@ -130,7 +130,7 @@ namespace ConsultaSAT
 
           #region SaveToFile
           /// <summary>
-          /// Saves current object to a file as XML encoded as UTF-8
+          /// Saves current object to a file as XML using the given encoding
           /// </summary>
           /// <param name="fileName">File path</param>
           /// <param name="encoding">Encoding</param>
@@ -166,7 +166,7 @@ namespace ConsultaSAT
                try
                {
                     string xmlString = Serialize(encoding);
-                    streamWriter = new StreamWriter(fileName, false, System.Text.Encoding.UTF8);
+                    streamWriter = new StreamWriter(fileName, false, encoding);
                     streamWriter.WriteLine(xmlString);
                     streamWriter.Close();
                }

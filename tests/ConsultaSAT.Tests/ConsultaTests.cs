@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text;
 using ConsultaSAT;
 using PortalSAT;
 using Xunit;
@@ -46,6 +47,9 @@ public class ConsultaTests : IDisposable
           Assert.True(File.Exists(Path.Combine(ruta, "5D1A0B6E-0001-4C2B-9E11-0A0000000001.xml")));
           Assert.True(File.Exists(Path.Combine(ruta, "5D1A0B6E-0002-4C2B-9E11-0A0000000002.xml")));
           Assert.Contains("<EstatusUUID>201", File.ReadAllText(Path.Combine(ruta, "5D1A0B6E-0002-4C2B-9E11-0A0000000002_acuse.xml")));
+          Encoding latin1 = Encoding.GetEncoding("ISO-8859-1");
+          r.SaveToFile(Path.Combine(ruta, "latin1.log"), latin1);
+          Assert.Equal(2014, ConsultaSATResultados.LoadFromFile(Path.Combine(ruta, "latin1.log"), latin1).Año);
      }
 
      [Fact]
