@@ -31,7 +31,7 @@ namespace ConsultaSAT
                this.mesField = 0;
                this.añoField = 0;
                this.registrosEncontradosField = 0;
-               this.xmlEncontradosField = 0; ;
+               this.xmlEncontradosField = 0;
                this.xmlExistentesField = 0;
                this.xmlFaltantesField = 0;
                this.acusesEncontradosField = 0;
